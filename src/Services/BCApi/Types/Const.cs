@@ -1,0 +1,17 @@
+using System;
+using BriefCamCommon.Serializable.Types;
+
+namespace AlviRel.Services.BCApi.Types
+{
+    class Const
+    {
+        public const string HeaderContentType = "Content-Type";
+        public const string MimeJson = "application/json";
+        public const string LoginFmt = "http://{0}/ProWebApi/authenticationApi/Login";
+        public const string LogoutFmt = "http://{0}/ProWebApi/authenticationApi/Logout";
+        public const string SettingsFmt = "http://{0}/ProWebApi/ClientSettings/GetClientSettings?sid={1}";
+        public const string KeepAliveFmt = "http://{0}/ProWebApi//AuthenticationApi/KeepAlive?sid={1}";
+        public const string LoginUrl = "http://{0}/synopsis/#/login";
+        public const int KEEP_ALIVE_TIME_IN_MS = 300000;
+    }
+}

@@ -1,0 +1,7 @@
+namespace AlviRel.Services.BCApi.Types
+{
+    class LoginResult
+    {
+        public string SessionId { get; set; }
+    }
+}
