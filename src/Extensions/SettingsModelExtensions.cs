@@ -1,4 +1,4 @@
-using BriefCamCommon.Serializable.Types;
+using ZalriRenCommon.Serializable.Types;
 using AlviRel.Models;
 
 namespace AlviRel.Extensions

@@ -1,9 +1,8 @@
 using System;
 using System.Windows.Controls;
-using BriefCamCommon.Events;
-using BriefCamCommon.ExceptionHandlers;
-using BriefCamCommon.Extensions;
-using BriefCamCommon.Serializable;
+using ZalriRenCommon.Events;
+using ZalriRenCommon.Extensions;
+using ZalriRenCommon.Serializable;
 using AlviRel.Events;
 using AlviRel.Extensions;
 using AlviRel.Services.BCApi;
@@ -17,8 +16,8 @@ using RedGate.AppHost.Server;
 using System.Threading.Tasks;
 using System.Diagnostics;
 using AlviRel.Types;
-using BriefCamCommon.Services.VxSdk;
-using BriefCamCommon.Services.VxSdk.Types;
+using ZalriRenCommon.Services.VxSdk;
+using ZalriRenCommon.Services.VxSdk.Types;
 using System.Windows;
 
 namespace AlviRel.ViewModels

@@ -1,8 +1,7 @@
 using System;
 using System.Runtime.Remoting.Lifetime;
-using BriefCamCommon.Events;
-using BriefCamCommon.ExceptionHandlers;
-using BriefCamCommon.Serializable;
+using ZalriRenCommon.Events;
+using ZalriRenCommon.Serializable;
 
 namespace AlviRel.Services.Browser
 {

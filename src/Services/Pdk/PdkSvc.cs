@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
-using BriefCamCommon.Extensions;
-using BriefCamCommon.Services.VxSdk.Types;
+using ZalriRenCommon.Extensions;
+using ZalriRenCommon.Services.VxSdk.Types;
 using AlviRel.Services.PluginHost;
 using AlviRel.Types;
 using Dranetia.Phoenix.PluginHostInterfaces;
@@ -8,7 +8,7 @@ using System;
 using Prism.Regions;
 using System.Windows.Controls;
 using System.Windows;
-using BriefCamCommon.Serializable;
+using ZalriRenCommon.Serializable;
 using AlviRel.Services.Browser;
 
 namespace AlviRel.Services.Pdk

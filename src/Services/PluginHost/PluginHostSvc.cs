@@ -1,9 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using BriefCamCommon.Extensions;
-using BriefCamCommon.ExceptionHandlers;
-using BriefCamCommon.Serializable;
-using BriefCamCommon.Serializable.Types;
+using ZalriRenCommon.Extensions;
+using ZalriRenCommon.Serializable;
+using ZalriRenCommon.Serializable.Types;
 using AlviRel.Models;
 using System.Runtime.Remoting.Proxies;
 using AlviRel.Services.Browser;

@@ -4,7 +4,7 @@ using AlviRel.Models;
 using AlviRel.Types;
 using Newtonsoft.Json;
 using NLog;
-using BriefCamCommon.Services.VxSdk;
+using ZalriRenCommon.Services.VxSdk;
 
 namespace AlviRel.Services.PluginHost
 {

@@ -1,5 +1,5 @@
 using System;
-using BriefCamCommon.Extensions;
+using ZalriRenCommon.Extensions;
 
 namespace AlviRel.Services.BCApi.Types
 {

@@ -1,5 +1,5 @@
 using System;
-using BriefCamCommon.Serializable.Types;
+using ZalriRenCommon.Serializable.Types;
 
 namespace AlviRel.Services.BCApi.Types
 {
