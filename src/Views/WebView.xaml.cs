@@ -1,3 +1,4 @@
+using System.Windows;
 using AlviRel.ViewModels;
 
 namespace AlviRel.Views
@@ -8,7 +9,16 @@ namespace AlviRel.Views
         {
             InitializeComponent();
             DataContext = viewModel;
-            Loaded += (sender, e) => viewModel.LoadedCmd.Execute(Browser);
+            Loaded += OnLoaded;
+        }
+
+        /// <summary>
+        /// The browser is loaded once; later visits reload it through Const.NpReload.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= OnLoaded;
+            ((WebViewModel)DataContext).LoadedCmd.Execute(Browser);
         }
     }
 }
