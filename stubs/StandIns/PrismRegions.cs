@@ -39,8 +39,6 @@ namespace Prism.Regions
         public static readonly DependencyProperty RegionNameProperty = DependencyProperty.RegisterAttached("RegionName",
             typeof(string), typeof(RegionManager), new PropertyMetadata((d, e) => Regions[(string)e.NewValue] = (ContentControl)d));
 
-        public static string GetRegionName(DependencyObject obj) => (string)obj.GetValue(RegionNameProperty);
-
         public static void SetRegionName(DependencyObject obj, string value) => obj.SetValue(RegionNameProperty, value);
 
         public void RequestNavigate(string regionName, string source)

@@ -20,13 +20,12 @@ namespace ZalriRenCommon.Services.VxSdk
         /// <summary>
         /// Logs in with the token where there is one, else with user and password.
         /// </summary>
-        public bool Login(VxInfo info)
+        public void Login(VxInfo info)
         {
             _system = info.AuthToken.IsValid()
                 ? VxSystem.Login(info.Host, info.Port, info.AuthToken)
                 : VxSystem.Login(info.Host, info.Port, info.Username, info.Password);
             Log.Info(IsLoggedIn ? $"Logged in to VX at {info.Host}." : $"VX at {info.Host} refused the login.");
-            return IsLoggedIn;
         }
 
         public Task<T> GetData<T>(string id)
