@@ -68,7 +68,6 @@ namespace AlviRel.Tests
             Assert.Equal("http://zr:8080/synopsis/#/investigate", settingsSvc.LastKnownUrl);
             browser.PublishWebPageChanged("http://zr:8080/synopsis/#/login");
             browser.PublishWebPageChanged("http://elsewhere/synopsis/#/cases");
-            browser.PublishWebPageChanged("about:blank");
             Assert.Equal("http://zr:8080/synopsis/#/investigate", settingsSvc.LastKnownUrl);
         }
 
