@@ -62,11 +62,11 @@ namespace Dranetia.WebBrowser
             WebView.Dispatcher.Invoke(() =>
             {
                 var credentials = userInfo.AuthToken.Credentials;
-                var domain = new Uri("http://" + credentials.Host).Host;
+                var domain = new Uri("https://" + credentials.Host).Host;
                 var cookies = WebView.CoreWebView2.CookieManager;
                 cookies.AddOrUpdateCookie(cookies.CreateCookie("bc-language", userInfo.Language, domain, "/"));
                 cookies.AddOrUpdateCookie(cookies.CreateCookie("jwt", $"user={credentials.Username},sessionId={userInfo.AuthToken.Id}", domain, "/"));
-                WebView.CoreWebView2.Navigate(userInfo.LastKnownWebUrl.IsValid() ? userInfo.LastKnownWebUrl : $"http://{credentials.Host}/synopsis/");
+                WebView.CoreWebView2.Navigate(userInfo.LastKnownWebUrl.IsValid() ? userInfo.LastKnownWebUrl : $"https://{credentials.Host}/synopsis/");
             });
         }
 

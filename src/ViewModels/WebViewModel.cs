@@ -58,7 +58,7 @@ namespace AlviRel.ViewModels
                 return;
             }
 
-            if (newwebpage.Equals($"http://{settings.BriefCamHost}/synopsis/#/login") && !_reloading)
+            if (newwebpage.Equals($"https://{settings.BriefCamHost}/synopsis/#/login") && !_reloading)
             {
                 _bcApi?.Logout().RunSync();
                 await ReloadBriefCam();

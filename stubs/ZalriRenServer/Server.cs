@@ -1,5 +1,6 @@
-// Stand-in for the ZalriRen server, which can't be had here: a small HTTP server on loopback that answers
+// Stand-in for the ZalriRen server, which can't be had here: a small HTTPS server on loopback that answers
 // the /ProWebApi calls the plug-in makes and serves a plain page at /synopsis/.
+// Its certificate (loopback.cer, for 127.0.0.1) is self-signed: a client must trust it.
 // Start: mono ZalriRenServer.exe PORT user:password[:language] ...
 using System;
 using System.Collections.Concurrent;
@@ -26,7 +27,12 @@ namespace ZalriRenServer
             {
                 _accounts[account[0]] = new[] { account[1], account.Length > 2 ? account[2] : "en" };
             }
-            _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            // Mono's HttpListener takes the certificate and key for an https port from PORT.cer and PORT.pvk here.
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "loopback.cer"), Path.Combine(folder, port + ".cer"), true);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "loopback.pvk"), Path.Combine(folder, port + ".pvk"), true);
+            _listener.Prefixes.Add($"https://127.0.0.1:{port}/");
         }
 
         public void Start()
@@ -100,7 +106,7 @@ namespace ZalriRenServer
         public static void Main(string[] args)
         {
             new Server(int.Parse(args[0]), args.Skip(1).ToArray()).Start();
-            Console.WriteLine($"ZalriRen stand-in listening on http://127.0.0.1:{args[0]}/");
+            Console.WriteLine($"ZalriRen stand-in listening on https://127.0.0.1:{args[0]}/");
             Thread.Sleep(Timeout.Infinite);
         }
     }

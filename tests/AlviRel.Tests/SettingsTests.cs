@@ -18,7 +18,7 @@ namespace AlviRel.Tests
     {
         private static string SavedState(string host) => JsonConvert.SerializeObject(new PluginSettings
         {
-            BriefcamHost = host, BriefcamUser = "alice", BriefcamPassword = "secret", BriefcamLastKnownUrl = $"http://{host}/synopsis/#/cases"
+            BriefcamHost = host, BriefcamUser = "alice", BriefcamPassword = "secret", BriefcamLastKnownUrl = $"https://{host}/synopsis/#/cases"
         });
 
         [Fact]
@@ -28,14 +28,14 @@ namespace AlviRel.Tests
 
             var model = await settingsSvc.GetSettingsModel();
             Assert.Equal(("zr:8080", "alice", "secret"), (model.BriefCamHost, model.BriefCamUser, model.BriefCamPassword));
-            Assert.Equal("http://zr:8080/synopsis/#/cases", settingsSvc.LastKnownUrl);
+            Assert.Equal("https://zr:8080/synopsis/#/cases", settingsSvc.LastKnownUrl);
 
             await settingsSvc.SaveSettingsModel(new SettingsModel { BriefCamHost = "zr2", BriefCamUser = "bob", BriefCamPassword = "pw" });
-            settingsSvc.LastKnownUrl = "http://zr2/synopsis/#/map";
+            settingsSvc.LastKnownUrl = "https://zr2/synopsis/#/map";
             Assert.Equal("bob", (await settingsSvc.GetSettingsModel()).BriefCamUser);
 
             var state = JsonConvert.DeserializeObject<PluginSettings>(await settingsSvc.GetSerializedSettings());
-            Assert.Equal(("zr2", "bob", "pw", "http://zr2/synopsis/#/map"), (state.BriefcamHost, state.BriefcamUser, state.BriefcamPassword, state.BriefcamLastKnownUrl));
+            Assert.Equal(("zr2", "bob", "pw", "https://zr2/synopsis/#/map"), (state.BriefcamHost, state.BriefcamUser, state.BriefcamPassword, state.BriefcamLastKnownUrl));
         }
 
         [Fact]
@@ -63,12 +63,13 @@ namespace AlviRel.Tests
             var container = Composition.CreateContainer(new FakeHost(), SavedState("zr:8080"));
             var browser = container.Resolve<IBrowserSvc>();
             var settingsSvc = container.Resolve<ISettingsSvc>();
+            Assert.False(container.Resolve<IPluginHostSvc>().IsReady);
 
-            browser.PublishWebPageChanged("http://zr:8080/synopsis/#/investigate");
-            Assert.Equal("http://zr:8080/synopsis/#/investigate", settingsSvc.LastKnownUrl);
-            browser.PublishWebPageChanged("http://zr:8080/synopsis/#/login");
-            browser.PublishWebPageChanged("http://elsewhere/synopsis/#/cases");
-            Assert.Equal("http://zr:8080/synopsis/#/investigate", settingsSvc.LastKnownUrl);
+            browser.PublishWebPageChanged("https://zr:8080/synopsis/#/investigate");
+            Assert.Equal("https://zr:8080/synopsis/#/investigate", settingsSvc.LastKnownUrl);
+            browser.PublishWebPageChanged("https://zr:8080/synopsis/#/login");
+            browser.PublishWebPageChanged("https://elsewhere/synopsis/#/cases");
+            Assert.Equal("https://zr:8080/synopsis/#/investigate", settingsSvc.LastKnownUrl);
         }
 
         [Fact]

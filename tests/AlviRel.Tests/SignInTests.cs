@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using AlviRel.Events;
 using AlviRel.Models;
@@ -32,6 +34,9 @@ namespace AlviRel.Tests
             listener.Stop();
             _server = new Server(int.Parse(_host.Split(':')[1]), "alice:secret:fr");
             _server.Start();
+            // Trust the stand-in's self-signed certificate, and only that.
+            var standIn = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "loopback.cer"));
+            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => certificate.GetCertHashString() == standIn.GetCertHashString();
             _container.Resolve<IEventAggregator>().GetEvent<ErrorDetected>().Subscribe(_errors.Add);
         }
 
@@ -42,7 +47,7 @@ namespace AlviRel.Tests
 
         private HttpStatusCode KeepAlive(string sessionId)
         {
-            var request = WebRequest.Create($"http://{_host}/ProWebApi//AuthenticationApi/KeepAlive?sid={sessionId}");
+            var request = WebRequest.Create($"https://{_host}/ProWebApi//AuthenticationApi/KeepAlive?sid={sessionId}");
             try
             {
                 using (var response = (HttpWebResponse)request.GetResponse()) return response.StatusCode;
@@ -91,10 +96,10 @@ namespace AlviRel.Tests
         [Fact]
         public void ABrowserFailureLeadsBackToTheWebView()
         {
-            _container.Resolve<IBrowserSvc>().PublishError("http://zr/synopsis/", "7", "ConnectionAborted");
+            _container.Resolve<IBrowserSvc>().PublishError("https://zr/synopsis/", "7", "ConnectionAborted");
 
             var error = Assert.Single(_errors);
-            Assert.Equal(("ConnectionAborted", "7", "http://zr/synopsis/", Const.WebView), (error.ErrorText, error.ErrorCode, error.FailedUrl, error.NextView));
+            Assert.Equal(("ConnectionAborted", "7", "https://zr/synopsis/", Const.WebView), (error.ErrorText, error.ErrorCode, error.FailedUrl, error.NextView));
         }
     }
 }

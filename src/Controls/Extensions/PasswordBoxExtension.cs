@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -20,7 +21,7 @@ namespace AlviRel.Controls.Extensions {
         /// <summary>
         /// Tracks which boxes already have a handler, so each PasswordBox subscribes only once.
         /// </summary>
-        private static List<DependencyObject> PasswordChanged = new List<DependencyObject>();
+        private static ConditionalWeakTable<DependencyObject, object> PasswordChanged = new ConditionalWeakTable<DependencyObject, object>();
 
         public static string GetText(DependencyObject obj) {
             return (string)obj.GetValue(TextProperty);
@@ -35,8 +36,8 @@ namespace AlviRel.Controls.Extensions {
                 return;
 
             // Without this check, every change would add another handler.
-            if (!PasswordChanged.Any(obj => obj == d)) {
-                PasswordChanged.Add(d);
+            if (!PasswordChanged.TryGetValue(d, out _)) {
+                PasswordChanged.Add(d, null);
                 passwordBox.PasswordChanged += (s, e2) => {
                     SetText(d, passwordBox.Password);
                 };

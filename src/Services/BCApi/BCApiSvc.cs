@@ -87,8 +87,9 @@ namespace AlviRel.Services.BCApi
                         LoginResult loginResult = new LoginResult() { SessionId = sid };
                         string postData = JsonConvert.SerializeObject(loginResult);
                         wc.Headers["Content-Type"] = "application/json";
-                        await wc.UploadStringTaskAsync($"http://{_host}/ProWebApi/authenticationApi/Logout", postData);
+                        await wc.UploadStringTaskAsync($"https://{_host}/ProWebApi/authenticationApi/Logout", postData);
                     }
+                    Dispose();
                 }
                 else
                 {
@@ -112,7 +113,7 @@ namespace AlviRel.Services.BCApi
                     LoginRequest loginRequest = new LoginRequest() { UserName = credentials.Username, Password = credentials.Password };
                     string postData = JsonConvert.SerializeObject(loginRequest);
                     wc.Headers["Content-Type"] = "application/json";
-                    string response = await wc.UploadStringTaskAsync($"http://{credentials.Host}/ProWebApi/authenticationApi/Login", postData);
+                    string response = await wc.UploadStringTaskAsync($"https://{credentials.Host}/ProWebApi/authenticationApi/Login", postData);
                     LoginResult loginResult = JsonConvert.DeserializeObject<LoginResult>(response);
 
                     if ((null != loginResult) && loginResult.SessionId.IsValid())
@@ -163,13 +164,16 @@ namespace AlviRel.Services.BCApi
             {
                 using (WebClient wc = new WebClient())
                 {
-                    string response = await wc.DownloadStringTaskAsync($"http://{token.Credentials.Host}/ProWebApi/ClientSettings/GetClientSettings?sid={token.Id}");
+                    string response = await wc.DownloadStringTaskAsync($"https://{token.Credentials.Host}/ProWebApi/ClientSettings/GetClientSettings?sid={token.Id}");
                     BCSettings bcSettings = JsonConvert.DeserializeObject<BCSettings>(response);
                     settings = bcSettings?.Settings ?? new ClientSettings();
                 }
             }
             catch (Exception e)
             {
+                var eventAggregator = ServiceLocator.Current.GetInstance<IEventAggregator>();
+                eventAggregator.GetEvent<ErrorDetected>().Publish(new ErrorModel(e.Message, string.Empty, string.Empty, "SettingsView"));
+
                 Log.Error(e, "Threw while attempting to get ZalriRen client settings");
             }
 
@@ -210,7 +214,7 @@ namespace AlviRel.Services.BCApi
                 {
                     _keepAliveHttpClient = new HttpClient(new HttpClientHandler() { UseCookies = false });
                 }
-                string url = $"http://{_host}/ProWebApi//AuthenticationApi/KeepAlive?sid={_recentAuthToken.Id}";
+                string url = $"https://{_host}/ProWebApi//AuthenticationApi/KeepAlive?sid={_recentAuthToken.Id}";
                 HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
                 request.Headers.Accept.Add(JsonHeader);
                 request.Headers.Accept.Add(TextHeader);
@@ -242,9 +246,11 @@ namespace AlviRel.Services.BCApi
                 Log.Info("Disposing keep alive timer.");
                 _keepAliveTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 _keepAliveTimer.Dispose();
+                _keepAliveTimer = null;
             }
 
             _keepAliveHttpClient?.Dispose();
+            _keepAliveHttpClient = null;
 
             _host = string.Empty;
             _recentAuthToken = null;

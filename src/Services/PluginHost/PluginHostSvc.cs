@@ -16,7 +16,7 @@ namespace AlviRel.Services.PluginHost
         private readonly IBrowserSvc _browser;
         private readonly ISettingsSvc _settingsSvc;
         private static readonly Logger Log = NLog.LogManager.GetCurrentClassLogger();
-        public bool IsReady => _browser.ClientHost.IsLoaded;
+        public bool IsReady => _browser.ClientHost?.IsLoaded == true;
 
         public PluginHostSvc(IBrowserSvc browser, ISettingsSvc settingsSvc)
         {
@@ -35,7 +35,7 @@ namespace AlviRel.Services.PluginHost
 
                     if (!newWebpage.Equals(_settingsSvc.LastKnownUrl)
                         && newWebpage.Contains("/" + settings.BriefCamHost + "/")
-                        && !newWebpage.Equals($"http://{settings.BriefCamHost}/synopsis/#/login"))
+                        && !newWebpage.Equals($"https://{settings.BriefCamHost}/synopsis/#/login"))
                     {
                         Log.Info("Last known web url: " + newWebpage);
                         _settingsSvc.LastKnownUrl = newWebpage;

@@ -7,11 +7,11 @@ namespace AlviRel.Services.BCApi.Types
     {
         public const string HeaderContentType = "Content-Type";
         public const string MimeJson = "application/json";
-        public const string LoginFmt = "http://{0}/ProWebApi/authenticationApi/Login";
-        public const string LogoutFmt = "http://{0}/ProWebApi/authenticationApi/Logout";
-        public const string SettingsFmt = "http://{0}/ProWebApi/ClientSettings/GetClientSettings?sid={1}";
-        public const string KeepAliveFmt = "http://{0}/ProWebApi//AuthenticationApi/KeepAlive?sid={1}";
-        public const string LoginUrl = "http://{0}/synopsis/#/login";
+        public const string LoginFmt = "https://{0}/ProWebApi/authenticationApi/Login";
+        public const string LogoutFmt = "https://{0}/ProWebApi/authenticationApi/Logout";
+        public const string SettingsFmt = "https://{0}/ProWebApi/ClientSettings/GetClientSettings?sid={1}";
+        public const string KeepAliveFmt = "https://{0}/ProWebApi//AuthenticationApi/KeepAlive?sid={1}";
+        public const string LoginUrl = "https://{0}/synopsis/#/login";
         public const int KEEP_ALIVE_TIME_IN_MS = 300000;
     }
 }
