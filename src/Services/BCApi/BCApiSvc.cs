@@ -138,7 +138,7 @@ namespace AlviRel.Services.BCApi
                     message = webException.Message;
                 }
                 HttpWebResponse response = webException.Response as HttpWebResponse;
-                if (((int)(response?.StatusCode ?? (HttpStatusCode)306)) == 401)
+                if (response?.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     message = Strings.strUnauthorizedText;
                 }
@@ -189,7 +189,7 @@ namespace AlviRel.Services.BCApi
             {
                 if (null == _keepAliveTimer)
                 {
-                    _keepAliveTimer = new Timer(KeepAlive, null, 300000, 300000);
+                    _keepAliveTimer = new Timer(KeepAlive, null, Const.KEEP_ALIVE_TIME_IN_MS, Const.KEEP_ALIVE_TIME_IN_MS);
                 }
             }
         }
