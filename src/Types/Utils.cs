@@ -30,8 +30,7 @@ namespace AlviRel.Types
 
         public Assembly CurrentAssembly()
         {
-            var assembly = Assembly.GetExecutingAssembly();
-            return assembly;
+            return Assembly.GetExecutingAssembly();
         }
 
 

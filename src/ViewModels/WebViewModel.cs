@@ -85,7 +85,7 @@ namespace AlviRel.ViewModels
                     processHandle = factory.Create(Const.BrowserAssembly, false, true);
                 });
 
-                parent.Content = processHandle.CreateElement((RedGate.AppHost.Interfaces.IAppHostServices)_pluginHost);
+                parent.Content = processHandle.CreateElement(_pluginHost);
             }
             catch (Exception e)
             {
