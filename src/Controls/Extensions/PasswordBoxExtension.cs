@@ -21,7 +21,7 @@ namespace AlviRel.Controls.Extensions {
         /// <summary>
         /// Tracks which boxes already have a handler, so each PasswordBox subscribes only once.
         /// </summary>
-        private static ConditionalWeakTable<DependencyObject, object> PasswordChanged = new ConditionalWeakTable<DependencyObject, object>();
+        private static ConditionalWeakTable<DependencyObject, object> BoxesWithHandler = new ConditionalWeakTable<DependencyObject, object>();
 
         public static string GetText(DependencyObject obj) {
             return (string)obj.GetValue(TextProperty);
@@ -36,8 +36,8 @@ namespace AlviRel.Controls.Extensions {
                 return;
 
             // Without this check, every change would add another handler.
-            if (!PasswordChanged.TryGetValue(d, out _)) {
-                PasswordChanged.Add(d, null);
+            if (!BoxesWithHandler.TryGetValue(d, out _)) {
+                BoxesWithHandler.Add(d, null);
                 passwordBox.PasswordChanged += (s, e2) => {
                     SetText(d, passwordBox.Password);
                 };

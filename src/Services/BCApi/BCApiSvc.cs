@@ -31,7 +31,7 @@ namespace AlviRel.Services.BCApi
         private Timer _keepAliveTimer;
         private volatile string _host;
         private volatile AuthToken _recentAuthToken;
-        private string _lastLogMessage;
+        private string _lastKeepAliveUrl;
         private HttpClient _keepAliveHttpClient = null;
         #endregion Instance Variables
 
@@ -41,7 +41,7 @@ namespace AlviRel.Services.BCApi
             _host = null;
             _keepAliveTimer = null;
             _recentAuthToken = null;
-            _lastLogMessage = string.Empty;
+            _lastKeepAliveUrl = string.Empty;
             _keepAliveHttpClient = null;
         }
 
@@ -221,14 +221,14 @@ namespace AlviRel.Services.BCApi
                 request.Headers.Accept.Add(GeneralHeader);
                 request.Headers.TryAddWithoutValidation("Cookie", "bc-language=en; jwt=user=" + _recentAuthToken.Credentials.Username + ",sessionId=" + _recentAuthToken.Id);
 
-                if (!_lastLogMessage.Equals(url))
+                if (!_lastKeepAliveUrl.Equals(url))
                 {
                     Log.Info($"Url: {url.Split('?')[0]}");
                 }
 
                 _keepAliveHttpClient.SendAsync(request).RunAsync();
 
-                _lastLogMessage = url;
+                _lastKeepAliveUrl = url;
             }
             catch (Exception e)
             {
